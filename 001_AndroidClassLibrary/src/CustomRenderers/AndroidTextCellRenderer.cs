@@ -1,0 +1,17 @@
+using Android.Content;
+using Android.Views;
+using Xamarin.Forms.Platform.Android;
+
+namespace AndroidClassLibrary.CustomRenderers
+{
+    public class AndroidTextCellRenderer : TextCellRenderer
+    {
+        /// <summary>
+        /// Defers to the base cell unchanged.
+        /// </summary>
+        protected override View GetCellCore(Xamarin.Forms.Cell item, View convertView, ViewGroup parent, Context context)
+        {
+            return base.GetCellCore(item, convertView, parent, context);
+        }
+    }
+}
