@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using AndroidX.Core.App;
 using Xamarin.Forms;
-using NotificationCompat = AndroidX.Core.App.NotificationCompat;
 
 namespace WasteXApp.Droid
 {
@@ -52,10 +51,9 @@ namespace WasteXApp.Droid
 
                 var dismissIntent = new Intent(context, typeof(DismissReminderReceiver));
                 dismissIntent.PutExtra(ReminderIdExtraName, reminderId);
-                // Request code 0 and an intent that differs only in extras make every dismiss
-                // PendingIntent the same one; without UpdateCurrent the first one's reminder id is
-                // kept.
-                var deleteIntent = PendingIntent.GetBroadcast(context, 0, dismissIntent, Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Immutable : PendingIntentFlags.None);
+                // The request code is the reminder id, so each reminder has its own dismiss
+                // PendingIntent; UpdateCurrent replaces the extras of one made before.
+                var deleteIntent = PendingIntent.GetBroadcast(context, reminderId, dismissIntent, PendingIntentFlags.UpdateCurrent | (Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Immutable : PendingIntentFlags.None));
 
                 var manager = NotificationManagerCompat.From(context);
                 var builder = new Notification.Builder(context)

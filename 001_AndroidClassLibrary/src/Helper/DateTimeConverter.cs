@@ -6,8 +6,8 @@ namespace AndroidClassLibrary.Helper
     public static class DateTimeConverter
     {
         /// <summary>
-        /// Uses the device's default time zone and the current millisecond, which is not reset, so
-        /// the result can drift by up to a second.
+        /// Uses the device's default time zone; the millisecond is reset, so the result is the
+        /// exact second.
         /// </summary>
         public static long ToCalendarTimeInMillis(this DateTime date)
         {
@@ -19,6 +19,7 @@ namespace AndroidClassLibrary.Helper
             calendar.Set(CalendarField.HourOfDay, date.Hour);
             calendar.Set(CalendarField.Minute, date.Minute);
             calendar.Set(CalendarField.Second, date.Second);
+            calendar.Set(CalendarField.Millisecond, 0);
             return calendar.TimeInMillis;
         }
     }

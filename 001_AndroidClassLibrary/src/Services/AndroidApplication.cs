@@ -90,10 +90,10 @@ namespace AndroidClassLibrary.Services
 
             public PlayTask(Task playTask)
             {
-                // The listener is attached before the completion source is created, so the source
-                // must exist before any callback runs.
-                playTask.AddOnCompleteListener(this);
+                // The completion source is created before the listener is attached, because a
+                // task that is already complete calls the listener at once.
                 _tcs = new TaskCompletionSource<TResult>();
+                playTask.AddOnCompleteListener(this);
             }
 
             public void OnComplete(Task playTask)

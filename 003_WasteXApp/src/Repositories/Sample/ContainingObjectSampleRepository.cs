@@ -2,7 +2,6 @@ using Plugin.Connectivity;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WasteXApp.HttpConnection;
 using WasteXApp.Models;
 using WasteXApp.Repositories;
 

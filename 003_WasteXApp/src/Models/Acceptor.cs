@@ -1,0 +1,7 @@
+namespace WasteXApp.Models
+{
+    public class Acceptor
+    {
+        public string Id { get; set; }
+    }
+}

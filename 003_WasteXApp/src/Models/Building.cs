@@ -1,0 +1,7 @@
+namespace WasteXApp.Models
+{
+    public class Building
+    {
+        public string Id { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace WasteXApp.Services
+{
+    public interface IAppInformation
+    {
+        string Version { get; }
+        int VersionCode { get; }
+    }
+}

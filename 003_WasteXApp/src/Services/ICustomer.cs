@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace WasteXApp.Services
+{
+    public interface ICustomer
+    {
+        Color PrimaryColor { get; }
+    }
+}
