@@ -180,6 +180,7 @@ namespace WasteXApp
 
             // Not awaited, so the schedule fetch and the update check run side by side.
             PrepareUpgrade().FireAndForgetSafeAsync();
+            UpdateIdsAsync().FireAndForgetSafeAsync();
             await CheckForUpdatesAsync();
         }
 
@@ -193,6 +194,7 @@ namespace WasteXApp
             ReminderService.RestoreAllReminders(forceUpdate: true);
 
             PrepareUpgrade().FireAndForgetSafeAsync();
+            UpdateIdsAsync().FireAndForgetSafeAsync();
             await CheckForUpdatesAsync();
         }
 
@@ -316,6 +318,15 @@ namespace WasteXApp
             {
                 _isPreparingUpgrade = false;
             }
+        }
+
+        /// <summary>
+        /// The server's new ids for the stored address and waste types; a change is an update.
+        /// </summary>
+        async Task UpdateIdsAsync()
+        {
+            if (await UpdateService.UpdateAll())
+                AppEvents.OnUpdateOccurred();
         }
 
         public async Task ResetUpgradePreparation()

@@ -2,6 +2,8 @@ using Android.Content;
 using Android.Views;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportCell(typeof(Xamarin.Forms.TextCell), typeof(AndroidClassLibrary.CustomRenderers.AndroidTextCellRenderer))]
+
 namespace AndroidClassLibrary.CustomRenderers
 {
     public class AndroidTextCellRenderer : TextCellRenderer

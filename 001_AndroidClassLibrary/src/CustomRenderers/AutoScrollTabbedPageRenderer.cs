@@ -5,6 +5,8 @@ using AndroidX.Core.Content;
 using Google.Android.Material.Tabs;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(WasteXApp.Views.Controls.AutoScrollTabbedPage), typeof(AndroidClassLibrary.CustomRenderers.AutoScrollTabbedPageRenderer))]
+
 namespace AndroidClassLibrary.CustomRenderers
 {
     public class AutoScrollTabbedPageRenderer : Xamarin.Forms.Platform.Android.AppCompat.TabbedPageRenderer

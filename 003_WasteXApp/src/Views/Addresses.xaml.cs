@@ -3,7 +3,6 @@ using System.Text.RegularExpressions;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
-using WasteXApp.Enumerations;
 using WasteXApp.Extensions;
 using WasteXApp.Models;
 using WasteXApp.ViewModels;

@@ -68,7 +68,7 @@ namespace WasteXApp.Views
             else if (ViewModel.EventDays.First().Date.Date < DateTime.Now.Date)
             {
                 // Remove old entries
-                ViewModel.EventDays = new System.Collections.ObjectModel.ObservableCollection<EventDay>(ViewModel.EventDays.Where(x => x.Date.Date >= DateTime.Now.Date));
+                ViewModel.EventDays = new System.Collections.ObjectModel.ObservableCollection<EventDay>(ViewModel.EventDays.Where(x => x.Date.Date >= DateTime.Now.Date || x.IsSpecial));
             }
         }
     }

@@ -47,9 +47,6 @@ namespace WasteXApp.Views
 			Content = listView;
 			Title = "Abfallarten";
 
-			// Subscribed after Title and Content are set, so those assignments do not trigger a
-			// save.
-			PropertyChanged += WasteTypesSelectionPage_PropertyChanged;
 			if (Application.Current.Properties.ContainsKey("SelectedWasteTypes"))
 			{
 				var selected = (string)Application.Current.Properties["SelectedWasteTypes"];
@@ -68,6 +65,11 @@ namespace WasteXApp.Views
 				// types are on.
 				SelectAll();
 			}
+
+			// Each toggled item saves; subscribed after the stored selection is applied, so only
+			// the user's changes save.
+			foreach (var item in WrappedItems)
+				item.PropertyChanged += WasteTypesSelectionPage_PropertyChanged;
 		}
 
 		async void WasteTypesSelectionPage_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
