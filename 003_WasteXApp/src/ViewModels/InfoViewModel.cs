@@ -29,7 +29,6 @@ namespace WasteXApp.ViewModels
             App.Instance.LocalStorage.Commit();
 
             // A new main page starts without the schedule tab, so Home shows the welcome card.
-            App.ScheduleViewModel = null;
             App.Instance.InitializeMainPage();
         }
     }

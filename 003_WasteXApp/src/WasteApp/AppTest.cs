@@ -89,7 +89,6 @@ namespace WasteApp
         {
             Phone.Start(Path.Combine(Path.GetTempPath(), $"device-{Guid.NewGuid():N}"));
             App.Instance?.Properties.Clear();
-            App.ScheduleViewModel = null;
             Relaunch();
         }
 

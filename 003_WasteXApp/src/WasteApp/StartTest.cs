@@ -15,5 +15,31 @@ namespace WasteApp
             StringAssert.Contains(screen, "Wählen Sie Ihre Adresse aus");
             StringAssert.Contains(screen, "(bar #FF1E6471)");
         }
+
+        [TestMethod]
+        public void EnlargedFontScaleMakesThreeTabsScroll()
+        {
+            Phone.Profile.ScaledDensity = Phone.Profile.Density * 1.3f;
+            Relaunch();
+
+            StringAssert.Contains(Screen.Print(), "tabs (scrollable): [Übersicht] | Aktuelles | Service");
+        }
+
+        [TestMethod]
+        public void StoppedServerShowsBannerUntilItIsBack()
+        {
+            WebApi.Stop();
+            try
+            {
+                Relaunch();
+                StringAssert.Contains(Screen.Print(), "Der Server ist momentan nicht erreichbar.");
+            }
+            finally
+            {
+                WebApi.Start();
+            }
+            Relaunch();
+            Assert.IsFalse(Screen.Print().Contains("nicht erreichbar"));
+        }
     }
 }

@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+using Android.StandIn;
+using Microsoft.VisualStudio.TestTools.UnitTesting;
+using WasteXApp;
+
+namespace WasteApp
+{
+    [TestClass]
+    public class ScheduleTest : AppTest
+    {
+        const int Restmuell = 1;
+
+        [TestMethod]
+        public void ScheduleListsComingDaysAfterTheNotesAndOpensTheirDetails()
+        {
+            ChooseAddress("Musterstadt", "Hauptstraße", "5");
+            var screen = Tap("Termine");
+
+            var days = App.ScheduleViewModel.EventDays;
+            Assert.IsTrue(days[0].IsSpecial);
+            Assert.IsTrue(days.Skip(1).All(d => d.Date >= DateTime.Today));
+            var first = days[1].Date;
+            StringAssert.Contains(screen, "- (icon) (icon) (icon) (icon) Hinweise zur Abfuhr\n");
+            StringAssert.Contains(screen, $"- {first.Day} {new[] { "Januar", "Februar", "März", "April", "Mai", "Juni", "Juli", "August", "September", "Oktober", "November", "Dezember" }[first.Month - 1]} ");
+            // Rows that appeared asked for the next page.
+            Assert.IsTrue(days.Count > 21);
+
+            screen = Tap("Hinweise zur Abfuhr");
+            StringAssert.Contains(screen, "Restmüll");
+            StringAssert.Contains(screen, "Hinweise zur Abfuhr");
+        }
+
+        [TestMethod]
+        public void SwitchedOffWasteTypeLeavesTheSchedule()
+        {
+            ChooseAddress("Musterstadt", "Hauptstraße", "5");
+            Tap("Termine");
+            Assert.IsTrue(App.ScheduleViewModel.EventDays.Any(d => !d.IsSpecial && d.Events.All(e => e.WasteTypeID == Restmuell)));
+
+            Tap("Filtern");
+            Tap("Restmüll");
+            Screen.Back();
+            MainThread.RunUntilIdle();
+
+            Assert.AreEqual("2,3,4,5,6,7", App.Instance.Properties["SelectedWasteTypes"]);
+            Assert.IsFalse(App.ScheduleViewModel.EventDays.Any(d => !d.IsSpecial && d.Events.All(e => e.WasteTypeID == Restmuell)));
+        }
+    }
+}
