@@ -2,6 +2,7 @@ using System.Linq;
 using Android.StandIn;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using WasteXApp;
+using WasteXApp.ViewModels.Converters;
 
 namespace WasteApp
 {
@@ -15,7 +16,7 @@ namespace WasteApp
 
             var next = App.ScheduleViewModel.EventDays.First(d => !d.IsSpecial);
             StringAssert.Contains(screen, "| Ihr nächster Abfuhrtermin\n| für Hauptstraße 5\n");
-            StringAssert.Contains(screen, $"| {next.Date.Day} Dezember");
+            StringAssert.Contains(screen, $"| {next.Date.Day} {DateTime2MonthNameConverter.MonthNames[next.Date.Month - 1]}");
             Assert.IsFalse(screen.Contains("Willkommen"));
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.StandIn;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -22,20 +23,24 @@ namespace WasteApp
 
             var coming = App.ScheduleViewModel.EventDays.Where(d => !d.IsSpecial && d.Date.AddHours(-6) > DateTime.Now).ToList();
             Assert.AreEqual(coming.Count, Phone.Alarms.Count);
-            var first = Phone.Alarms.OrderBy(a => a.Time).First();
-            Assert.AreEqual(coming[0].Date.AddHours(-6), first.Time);
+            var alarms = Phone.Alarms.OrderBy(a => a.Time).ToList();
+            Assert.AreEqual(coming[0].Date.AddHours(-6), alarms[0].Time);
 
-            Assert.AreEqual(1, Phone.FireDueAlarms(first.Time));
+            // Two alarms fire; the second notification replaces the first, and dismissing it
+            // removes the second reminder only.
+            Assert.AreEqual(2, Phone.FireDueAlarms(alarms[1].Time));
             var notification = Phone.Notifications.Single();
             Assert.AreEqual("Morgen ist Abfuhrtag", notification.Title);
-            Assert.AreEqual("Restmüll", notification.Text);
+            var wasteTypes = Task.Run(async () => await App.UnitOfWork.WasteTypesRepo.WasteTypes).Result;
+            Assert.AreEqual(string.Join(", ", coming[1].Events.Select(e => wasteTypes.Single(w => w.WasteTypeID == e.WasteTypeID).Name)), notification.Text);
 
             Phone.DismissNotification(0);
             MainThread.RunUntilIdle();
             Phone.SendBroadcast(Intent.ActionBootCompleted);
             MainThread.RunUntilIdle();
             Assert.AreEqual(coming.Count - 1, Phone.Alarms.Count);
-            Assert.IsFalse(Phone.Alarms.Any(a => a.Time == first.Time));
+            Assert.IsTrue(Phone.Alarms.Any(a => a.Time == alarms[0].Time));
+            Assert.IsFalse(Phone.Alarms.Any(a => a.Time == alarms[1].Time));
 
             Tap("Erinnern lassen");
             Tap("Erinnerung eingeschaltet");

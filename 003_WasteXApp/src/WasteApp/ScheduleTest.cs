@@ -3,6 +3,7 @@ using System.Linq;
 using Android.StandIn;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using WasteXApp;
+using WasteXApp.ViewModels.Converters;
 
 namespace WasteApp
 {
@@ -22,7 +23,7 @@ namespace WasteApp
             Assert.IsTrue(days.Skip(1).All(d => d.Date >= DateTime.Today));
             var first = days[1].Date;
             StringAssert.Contains(screen, "- (icon) (icon) (icon) (icon) Hinweise zur Abfuhr\n");
-            StringAssert.Contains(screen, $"- {first.Day} {new[] { "Januar", "Februar", "März", "April", "Mai", "Juni", "Juli", "August", "September", "Oktober", "November", "Dezember" }[first.Month - 1]} ");
+            StringAssert.Contains(screen, $"- {first.Day} {DateTime2MonthNameConverter.MonthNames[first.Month - 1]} ");
             // Rows that appeared asked for the next page.
             Assert.IsTrue(days.Count > 21);
 
