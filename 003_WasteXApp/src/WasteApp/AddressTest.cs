@@ -32,7 +32,7 @@ namespace WasteApp
 
             Screen.Type("mühl");
             Screen.Search();
-            MainThread.RunUntilIdle();
+            Idle();
             var screen = Screen.Print();
             StringAssert.Contains(screen, "- Am Mühlbach");
             StringAssert.Contains(screen, "- Alter Mühlweg");
@@ -40,11 +40,11 @@ namespace WasteApp
 
             Screen.Type("Gibtesnicht");
             Screen.Search();
-            MainThread.RunUntilIdle();
+            Idle();
             StringAssert.Contains(Screen.Print(), "Es wurden keine passenden Einträge gefunden.");
 
             Screen.Type("");
-            MainThread.RunUntilIdle();
+            Idle();
             StringAssert.Contains(Screen.Print(), "- Hauptstraße");
         }
 

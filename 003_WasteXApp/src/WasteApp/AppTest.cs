@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using Android.StandIn;
@@ -48,6 +49,9 @@ namespace WasteApp
             _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(ServerFolder, "WasteApi.dll")}\" --urls {urls} --data \"{DataFile}\"") { RedirectStandardOutput = true });
             for (var i = 0; i < 100 && !IsListening(); i++)
                 Thread.Sleep(100);
+            // A first request, so that the app's requests do not wait for the server to warm up.
+            using (var client = new HttpClient())
+                client.GetStringAsync(new Uri(BaseUri, "v2.0/AddressDirectory/1003/TourSchedule?iconSize=84")).Wait();
         }
 
         static bool IsListening()
@@ -95,13 +99,21 @@ namespace WasteApp
         protected static void Relaunch()
         {
             Phone.Launch<MainActivity>();
-            MainThread.RunUntilIdle();
+            Idle();
+        }
+
+        /// <summary>
+        /// Runs the main thread until the app has had a quiet while, long enough for a web request.
+        /// </summary>
+        protected static void Idle()
+        {
+            MainThread.RunUntilIdle(quietMs: 700);
         }
 
         protected static string Tap(string text)
         {
             Screen.Tap(text);
-            MainThread.RunUntilIdle();
+            Idle();
             return Screen.Print();
         }
 

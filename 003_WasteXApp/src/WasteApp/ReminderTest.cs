@@ -19,7 +19,7 @@ namespace WasteApp
             Tap("Erinnerung ausgeschaltet");
             Screen.SetTime(new TimeSpan(18, 0, 0));
             Screen.Back();
-            MainThread.RunUntilIdle();
+            Idle();
 
             var coming = App.ScheduleViewModel.EventDays.Where(d => !d.IsSpecial && d.Date.AddHours(-6) > DateTime.Now).ToList();
             Assert.AreEqual(coming.Count, Phone.Alarms.Count);
@@ -35,9 +35,9 @@ namespace WasteApp
             Assert.AreEqual(string.Join(", ", coming[1].Events.Select(e => wasteTypes.Single(w => w.WasteTypeID == e.WasteTypeID).Name)), notification.Text);
 
             Phone.DismissNotification(0);
-            MainThread.RunUntilIdle();
+            Idle();
             Phone.SendBroadcast(Intent.ActionBootCompleted);
-            MainThread.RunUntilIdle();
+            Idle();
             Assert.AreEqual(coming.Count - 1, Phone.Alarms.Count);
             Assert.IsTrue(Phone.Alarms.Any(a => a.Time == alarms[0].Time));
             Assert.IsFalse(Phone.Alarms.Any(a => a.Time == alarms[1].Time));
@@ -45,7 +45,7 @@ namespace WasteApp
             Tap("Erinnern lassen");
             Tap("Erinnerung eingeschaltet");
             Screen.Back();
-            MainThread.RunUntilIdle();
+            Idle();
             Assert.AreEqual(0, Phone.Alarms.Count);
         }
 
@@ -58,7 +58,7 @@ namespace WasteApp
             Tap("Erinnern lassen");
             Tap("Erinnerung ausgeschaltet");
             Screen.Back();
-            MainThread.RunUntilIdle();
+            Idle();
 
             StringAssert.StartsWith(Screen.Alerts.Last(), "Benachrichtigungen blockiert");
             StringAssert.Contains(Screen.Print(), "Derzeit werden sämtliche Benachrichtigungen der App blockiert.");

@@ -42,7 +42,7 @@ namespace WasteApp
             Tap("Filtern");
             Tap("Restmüll");
             Screen.Back();
-            MainThread.RunUntilIdle();
+            Idle();
 
             Assert.AreEqual("2,3,4,5,6,7", App.Instance.Properties["SelectedWasteTypes"]);
             Assert.IsFalse(App.ScheduleViewModel.EventDays.Any(d => !d.IsSpecial && d.Events.All(e => e.WasteTypeID == Restmuell)));

@@ -16,7 +16,7 @@ namespace WasteApp
 
             Screen.AnswerNextAlert(true);
             Screen.Resume();
-            MainThread.RunUntilIdle();
+            Idle();
             Assert.AreEqual("http://localhost:5080/download/abfallkalender-2.1.0.apk", Screen.OpenedUris.Last().ToString());
 
             var data = File.ReadAllText(WebApi.DataFile);
@@ -25,7 +25,7 @@ namespace WasteApp
             {
                 var alerts = Screen.Alerts.Count;
                 Screen.Resume();
-                MainThread.RunUntilIdle();
+                Idle();
                 Assert.AreEqual(alerts, Screen.Alerts.Count);
             }
             finally
@@ -66,7 +66,7 @@ namespace WasteApp
             App.Instance.Properties["AddressName"] = "Hauptstraße 9";
             var scheduleViewModel = App.ScheduleViewModel;
             Screen.Resume();
-            MainThread.RunUntilIdle();
+            Idle();
             Assert.AreEqual(1004, App.Instance.Properties["AddressId"]);
             // The update reloads the schedule for the new id.
             Assert.AreNotSame(scheduleViewModel, App.ScheduleViewModel);
@@ -74,7 +74,7 @@ namespace WasteApp
 
             App.Instance.Properties["AddressId"] = 1013;
             Screen.Resume();
-            MainThread.RunUntilIdle();
+            Idle();
             Assert.IsFalse(App.Instance.Properties.ContainsKey("AddressId"));
         }
     }
