@@ -84,11 +84,13 @@ namespace WasteXApp.Views
             App.ReminderService.RemoveAllReminders();
 
             // This is set when the "blocked" alert is shown. The alert, or the settings app it
-            // opens, makes the page disappear again. That one extra pass skips re-adding reminders
-            // and resets the flag.
+            // opens, makes the page disappear again. That one extra pass adds the reminders back
+            // without asking again and resets the flag.
             if (_isContinuingNavigation)
             {
                 _isContinuingNavigation = false;
+                if (reminderSwitch.On)
+                    App.ReminderService.AddAllReminders(App.ScheduleViewModel.EventDays);
                 return;
             }
 

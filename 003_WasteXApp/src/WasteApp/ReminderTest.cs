@@ -62,6 +62,16 @@ namespace WasteApp
 
             StringAssert.StartsWith(Screen.Alerts.Last(), "Benachrichtigungen blockiert");
             StringAssert.Contains(Screen.Print(), "Derzeit werden sämtliche Benachrichtigungen der App blockiert.");
+
+            // Refused while the waste-type page covers the settings: leaving them later keeps the
+            // reminders.
+            Tap("Erinnern lassen");
+            Tap("Abfallarten auswählen");
+            Screen.Back();
+            Idle();
+            Screen.Back();
+            Idle();
+            Assert.AreEqual(App.ScheduleViewModel.EventDays.Count(d => !d.IsSpecial && d.Date.AddHours(-7) > DateTime.Now), Phone.Alarms.Count);
         }
     }
 }
