@@ -28,10 +28,10 @@ namespace WasteXApp.Views
             var evt = BindingContext as WasteXApp.Models.Event;
             if (evt != null)
             {
-                if (wasteTypesImageSource == null)
+                if (wasteTypes == null)
                 {
-                    // Only the image map is null-checked, so both collections load together here,
-                    // and wasteTypes is expected to be set whenever the map is.
+                    // Only wasteTypes, which is set last, is null-checked, so both collections load
+                    // together here, and the map is set whenever wasteTypes is.
                     wasteTypesImageSource = await App.UnitOfWork.WasteTypesRepo.WasteTypesImageSource;
                     wasteTypes = await App.UnitOfWork.WasteTypesRepo.WasteTypes;
                 }

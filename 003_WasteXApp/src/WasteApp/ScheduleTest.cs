@@ -1,8 +1,12 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using Android.StandIn;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using WasteXApp;
+using WasteXApp.Services;
+using WasteXApp.Views;
 using WasteXApp.ViewModels.Converters;
 
 namespace WasteApp
@@ -27,7 +31,15 @@ namespace WasteApp
             // Rows that appeared asked for the next page.
             Assert.IsTrue(days.Count > 21);
 
-            screen = Tap("Hinweise zur Abfuhr");
+            // As on a first open in a new process: the icons are loaded, the names not yet, and no
+            // cell has bound.
+            App.UnitOfWork.WasteTypesRepo = new WasteTypesRepository();
+            Task.Run(async () => await App.UnitOfWork.WasteTypesRepo.WasteTypesImageSource).Wait();
+            typeof(WasteTypeViewCell).GetField("wasteTypes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(WasteTypeViewCell).GetField("wasteTypesImageSource", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Tap("Hinweise zur Abfuhr");
+            Idle();
+            screen = Screen.Print();
             StringAssert.Contains(screen, "Restmüll");
             StringAssert.Contains(screen, "Hinweise zur Abfuhr");
         }
