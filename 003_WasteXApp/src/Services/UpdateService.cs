@@ -31,6 +31,7 @@ namespace WasteXApp.Services
             if (newId == 0)
             {
                 Application.Current.Properties.Remove("AddressId");
+                await Application.Current.SavePropertiesAsync();
                 return true;
             }
 

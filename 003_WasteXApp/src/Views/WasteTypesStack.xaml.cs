@@ -20,6 +20,11 @@ namespace WasteXApp.Views
         /// </summary>
         private static Dictionary<int, ImageSource> wasteTypesImageSource;
 
+        /// <summary>
+        /// The day whose events this stack listens to.
+        /// </summary>
+        private EventDay eventDay;
+
         #endregion
 
         #region Constructors
@@ -51,9 +56,12 @@ namespace WasteXApp.Views
             // The first stack to bind loads the map; later stacks reuse it.
             if (wasteTypesImageSource == null)
                 wasteTypesImageSource = await App.UnitOfWork.WasteTypesRepo.WasteTypesImageSource;
-            // The control can be rebound to another day, so old icons are removed before
-            // rebuilding.
+            // The control can be rebound to another day, so old icons are removed, and the old
+            // day is no longer listened to, before rebuilding.
             wrapPanel.Children.Clear();
+            if (eventDay != null)
+                eventDay.Events.CollectionChanged -= Events_CollectionChanged;
+            eventDay = BindingContext as EventDay;
             if (BindingContext is EventDay ed)
             {
                 // Later additions to the day's events still get icons; only Add actions are
