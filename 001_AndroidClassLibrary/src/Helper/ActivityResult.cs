@@ -63,7 +63,7 @@ namespace AndroidClassLibrary.Helper
             {
                 // A result with no pending launch, or a duplicate, breaks into the debugger rather
                 // than being lost silently.
-                if (!_tcs.TrySetResult(result as TResult))
+                if (_tcs?.TrySetResult(result as TResult) != true)
                 {
                     System.Diagnostics.Debugger.Break();
                 }
