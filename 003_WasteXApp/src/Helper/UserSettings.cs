@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using WasteXApp.Models;
 
@@ -21,5 +24,13 @@ namespace WasteXApp.Helper
                 };
             }
         }
+
+        /// <summary>
+        /// The stored "SelectedWasteTypes"; null when none are stored, which means all.
+        /// </summary>
+        public static List<int> SelectedWasteTypeIDs =>
+            Application.Current.Properties.TryGetValue("SelectedWasteTypes", out var ids)
+                ? ((string)ids).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList()
+                : null;
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using WasteXApp.Helper;
 using WasteXApp.Models;
 using Xamarin.Forms;
 
@@ -25,9 +26,7 @@ namespace WasteXApp.Services
             var dayOffset = properties.TryGetValue("ReminderDayOffset", out var offset) ? (double)offset : 1;
             var time = properties.TryGetValue("ReminderTimeTicks", out var ticks) ? TimeSpan.FromTicks((long)ticks) : new TimeSpan(17, 0, 0);
             var sound = properties.TryGetValue("SoundIsActive", out var soundIsActive) && (bool)soundIsActive;
-            var selected = properties.TryGetValue("SelectedWasteTypes", out var ids)
-                ? ((string)ids).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList()
-                : null;
+            var selected = UserSettings.SelectedWasteTypeIDs;
             // Blocking here is safe: the names are loaded off the UI thread.
             var wasteTypes = Task.Run(async () => await App.UnitOfWork.WasteTypesRepo.WasteTypes).Result;
 

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using WasteXApp.Helper;
 using WasteXApp.Models;
 using WasteXApp.Views;
 using Xamarin.Forms;
@@ -115,11 +116,8 @@ namespace WasteXApp.ViewModels
         /// </summary>
         void ShowRows()
         {
-            string[] selected = null;
-            if (Application.Current.Properties.TryGetValue("SelectedWasteTypes", out var value))
-                selected = ((string)value).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-
-            var days = _days.Where(x => selected == null || x.Events.Any(e => selected.Contains(e.WasteTypeID.ToString()))).ToList();
+            var selected = UserSettings.SelectedWasteTypeIDs;
+            var days = _days.Where(x => selected == null || x.Events.Any(e => selected.Contains(e.WasteTypeID))).ToList();
             _rows = new List<EventDay>();
             if (_notes.Any())
                 _rows.Add(new EventDay { Date = DateTime.MinValue, Events = new ObservableCollection<Event>(_notes) });

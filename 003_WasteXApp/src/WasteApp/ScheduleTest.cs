@@ -35,8 +35,8 @@ namespace WasteApp
             // cell has bound.
             App.UnitOfWork.WasteTypesRepo = new WasteTypesRepository();
             Task.Run(async () => await App.UnitOfWork.WasteTypesRepo.WasteTypesImageSource).Wait();
-            typeof(WasteTypeViewCell).GetField("wasteTypes", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(WasteTypeViewCell).GetField("wasteTypesImageSource", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            foreach (var cache in new[] { "wasteTypes", "wasteTypesImageSource" })
+                typeof(WasteTypeViewCell).GetField(cache, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Tap("Hinweise zur Abfuhr");
             Idle();
             screen = Screen.Print();
