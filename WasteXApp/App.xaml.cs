@@ -27,7 +27,7 @@ namespace WasteXApp
         static ILog _log;
         static AppEvents _appEvents;
 
-        HomeViewModel _howViewModel;
+        HomeViewModel _homeViewModel;
         GlobalActions _globalActions;
         AppLocalStorage _localStorage;
         IDeviceInformation _deviceInformation;
@@ -55,8 +55,8 @@ namespace WasteXApp
         /// </summary>
         public static ILog Log => _log ?? (_log = DependencyService.Get<ILog>() ?? new NullLog());
         public static AppEvents AppEvents => _appEvents ?? (_appEvents = new AppEvents());
-        public static new App Instance => (App)Application.Current;
-        public HomeViewModel HomeViewModel => _howViewModel ?? (_howViewModel = new HomeViewModel());
+        public static App Instance => (App)Application.Current;
+        public HomeViewModel HomeViewModel => _homeViewModel ?? (_homeViewModel = new HomeViewModel());
 
         public INavigation Navigation { get; set; }
         public GlobalActions GlobalActions => _globalActions ?? (_globalActions = new GlobalActions());
@@ -132,10 +132,10 @@ namespace WasteXApp
             Initialize();
 
             var contentPage = new Main(AppSettings.GetString("AppName"));
-            var stackLayout = new NavigationPage(contentPage);
-            stackLayout.SetDynamicResource(NavigationPage.BarBackgroundColorProperty, "TitleBarColor");
+            var navigationPage = new NavigationPage(contentPage);
+            navigationPage.SetDynamicResource(NavigationPage.BarBackgroundColorProperty, "TitleBarColor");
             contentPage.SetDynamicResource(NavigationPage.BarBackgroundColorProperty, "TitleBarColor");
-            MainPage = stackLayout;
+            MainPage = navigationPage;
         }
 
         void Initialize()
@@ -287,7 +287,7 @@ namespace WasteXApp
             {
                 // Icon size in pixels is 32 times the screen density, truncated; a density of
                 // 2.625 gives 84.
-                var iconSize = (int)Math.Min(32 * DeviceInformation.ScreenDensity, 32 * DeviceInformation.ScreenDensity);
+                var iconSize = (int)(32 * DeviceInformation.ScreenDensity);
                 var uri = new Uri(AppSettings.GetWasteAppApiBaseUri("2.0"), $"AddressDirectory/{addressNodeId}/TourSchedule?iconSize={iconSize}");
                 var webApi = new WebApiClient();
                 var result = await webApi.GetString(uri);

@@ -1,5 +1,3 @@
-using WasteXApp.Services;
-
 namespace WasteXApp.Services
 {
     /// <summary>

@@ -6,7 +6,6 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using WasteXApp.Extensions;
 using WasteXApp.Models;
 using WasteXApp.ViewModels;
-using WasteXApp.Views;
 
 namespace WasteXApp.Views
 {

@@ -13,7 +13,7 @@ namespace WasteXApp.Views
 
 			// Only on iOS: an "UpdateLayout" message from Schedule or Main makes this cell
 			// re-measure itself.
-			if (Device.RuntimePlatform == "iOS")
+			if (Device.RuntimePlatform == Device.iOS)
 			{
 				MessagingCenter.Subscribe<Schedule>(this, "UpdateLayout", Callback);
 				MessagingCenter.Subscribe<Main>(this, "UpdateLayout", Callback);

@@ -157,11 +157,9 @@ namespace WasteXApp.Views
 
         private bool NextEventDayStackHasNoData()
         {
-            // No data means not loading, no upcoming day bound and no new-year dates pending; the
-            // count check is true for any list.
+            // No data means not loading, no upcoming day bound and no new-year dates pending.
             if (App.ScheduleViewModel.IsBusy == false &&
                 nextEventDayStack.BindingContext == null &&
-                App.ScheduleViewModel.EventDays.Count >= 0 &&
                 ViewModel.IsNewYearAvailable == false)
             {
                 return true;

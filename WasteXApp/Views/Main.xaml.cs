@@ -60,12 +60,10 @@ namespace WasteXApp.Views
             if (Application.Current.Properties.ContainsKey("AddressId") &&
                 Application.Current.Properties.ContainsKey("AddressName"))
             {
-                var propId = Application.Current.Properties["AddressId"];
-                var propName = Application.Current.Properties["AddressName"];
                 var address = Helper.UserSettings.SelectedAddress;
                 // The casts throw if the stored values are not an int and a string.
-                address.Id = (int)propId;
-                address.Name = (string)propName;
+                address.Id = (int)Application.Current.Properties["AddressId"];
+                address.Name = (string)Application.Current.Properties["AddressName"];
 
                 App.ScheduleViewModel = new ScheduleViewModel(address);
 

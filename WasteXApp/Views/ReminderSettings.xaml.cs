@@ -26,8 +26,7 @@ namespace WasteXApp.Views
             {
                 if (Current.Properties.ContainsKey("ReminderIsActive"))
                 {
-                    var reminderIsActive = (bool) Current.Properties["ReminderIsActive"];
-                    reminderSwitch.On = reminderIsActive;
+                    reminderSwitch.On = (bool) Current.Properties["ReminderIsActive"];
                 }
 
                 if (Current.Properties.ContainsKey("ReminderDayOffset"))

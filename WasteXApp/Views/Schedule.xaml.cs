@@ -4,7 +4,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using WasteXApp;
 using WasteXApp.ViewModels;
 using WasteXApp.Models;
 

@@ -42,8 +42,8 @@ namespace WasteXApp.Views
                     var deviceInformation = App.Instance.DeviceInformation;
                     Icon.Source = imageSource;
                     // The icon size scales with screen density, so a factor of 1.5 gives 48 by 48.
-                    Icon.WidthRequest = (double)(32 * deviceInformation.ScreenScaledDensityFactor);
-                    Icon.HeightRequest = (double)(32 * deviceInformation.ScreenScaledDensityFactor);
+                    Icon.WidthRequest = 32 * deviceInformation.ScreenScaledDensityFactor;
+                    Icon.HeightRequest = 32 * deviceInformation.ScreenScaledDensityFactor;
                     Icon.Aspect = Aspect.AspectFit;
                 }
                 // Falls back to the German label for "unknown waste type" when no type matches the
@@ -57,7 +57,7 @@ namespace WasteXApp.Views
                     Detail.Text = evt.Detail;
                     // Text over 100 characters or containing a line break gets a 20-unit bottom
                     // margin for extra spacing.
-                    if (Detail.Text.Length > 100 || Detail.Text.Contains(System.Environment.NewLine) == true)
+                    if (Detail.Text.Length > 100 || Detail.Text.Contains(System.Environment.NewLine))
                     {
                         Detail.Margin = new Thickness(0, 0, 0, 20);
                     }

@@ -20,10 +20,10 @@ namespace WasteXApp.Views
 		{
 			// Task.Run keeps the await off the UI context, so the blocking Result cannot end up
 			// waiting on itself.
-			var makeWrappedImage = Task.Run(async () => await App.UnitOfWork.WasteTypesRepo.WasteTypesImageSource).Result;
+			var wasteTypesImageSource = Task.Run(async () => await App.UnitOfWork.WasteTypesRepo.WasteTypesImageSource).Result;
 			// Everything starts unselected; a type without an entry in the image map gets a null
 			// image.
-			WrappedItems = items.Select(item => new WrappedSelection<T>(item, makeWrappedImage.TryGetValue(item.WasteTypeID, out var imageSource) ? imageSource : null, false)).ToList();
+			WrappedItems = items.Select(item => new WrappedSelection<T>(item, wasteTypesImageSource.TryGetValue(item.WasteTypeID, out var imageSource) ? imageSource : null, false)).ToList();
 
 			var listView = new ListView
 			{
@@ -69,10 +69,10 @@ namespace WasteXApp.Views
 			// Each toggled item saves; subscribed after the stored selection is applied, so only
 			// the user's changes save.
 			foreach (var item in WrappedItems)
-				item.PropertyChanged += WasteTypesSelectionPage_PropertyChanged;
+				item.PropertyChanged += WrappedItem_PropertyChanged;
 		}
 
-		async void WasteTypesSelectionPage_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+		async void WrappedItem_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
 			var items = GetSelection();
 			if (items.Any())
@@ -120,16 +120,16 @@ namespace WasteXApp.Views
 			return WrappedItems.Where(item => item.IsSelected).Select(wrappedItem => wrappedItem.Item).ToList();
 		}
 
-		public class WrappedSelection<TOuter> : System.ComponentModel.INotifyPropertyChanged where TOuter : WasteType
+		public class WrappedSelection<TItem> : System.ComponentModel.INotifyPropertyChanged where TItem : WasteType
 		{
-			public WrappedSelection(TOuter item, ImageSource imageSource, bool isSelected)
+			public WrappedSelection(TItem item, ImageSource imageSource, bool isSelected)
 			{
 				Item = item;
 				this.isSelected = isSelected;
 				ImageSource = imageSource;
 			}
 
-			public TOuter Item { get; }
+			public TItem Item { get; }
 			private bool isSelected;
 			public ImageSource ImageSource { get; }
 
@@ -182,7 +182,7 @@ namespace WasteXApp.Views
 					Aspect = Aspect.AspectFit,
 					VerticalOptions = LayoutOptions.Center
 				};
-				image.SetBinding(Image.SourceProperty, $"{nameof(WrappedSelection<T>.ImageSource)}");
+				image.SetBinding(Image.SourceProperty, nameof(WrappedSelection<T>.ImageSource));
 				image.SetValue(Grid.ColumnProperty, 0);
 				grid.Children.Add(image);
 
@@ -197,7 +197,7 @@ namespace WasteXApp.Views
 				grid.Children.Add(name);
 
 				var toggle = new Switch();
-				toggle.SetBinding(Switch.IsToggledProperty, $"{nameof(WrappedSelection<T>.IsSelected)}");
+				toggle.SetBinding(Switch.IsToggledProperty, nameof(WrappedSelection<T>.IsSelected));
 				toggle.SetValue(Grid.ColumnProperty, 2);
 				grid.Children.Add(toggle);
 

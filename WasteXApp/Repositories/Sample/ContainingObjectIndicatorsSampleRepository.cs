@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WasteXApp.Models;
-using WasteXApp.Repositories;
 
 namespace WasteXApp.Repositories.Sample {
 
