@@ -52,37 +52,37 @@ namespace AndroidClassLibrary
             }
 
             var intent = GetAlarmIntent(alarmId, title, message, sound);
-            var broadcastIntent = GetBroadcastIntent(alarmId, intent);
+            var pendingIntent = GetBroadcastIntent(alarmId, intent);
             // Tries progressively weaker alarm types: exact while idle, exact with wakeup, exact
             // without wakeup, then inexact. If every attempt fails, no alarm is set and no error
             // is reported.
             try
             {
-                AlarmManagerCompat.SetExactAndAllowWhileIdle(AlarmManager, (int)AlarmType.RtcWakeup, dateTime.ToCalendarTimeInMillis(), broadcastIntent);
+                AlarmManagerCompat.SetExactAndAllowWhileIdle(AlarmManager, (int)AlarmType.RtcWakeup, dateTime.ToCalendarTimeInMillis(), pendingIntent);
             }
             catch (Exception)
             {
                 try
                 {
-                    AlarmManagerCompat.SetExact(AlarmManager, (int)AlarmType.RtcWakeup, dateTime.ToCalendarTimeInMillis(), broadcastIntent);
+                    AlarmManagerCompat.SetExact(AlarmManager, (int)AlarmType.RtcWakeup, dateTime.ToCalendarTimeInMillis(), pendingIntent);
                 }
                 catch (Exception)
                 {
                     try
                     {
-                        AlarmManagerCompat.SetExact(AlarmManager, (int)AlarmType.Rtc, dateTime.ToCalendarTimeInMillis(), broadcastIntent);
+                        AlarmManagerCompat.SetExact(AlarmManager, (int)AlarmType.Rtc, dateTime.ToCalendarTimeInMillis(), pendingIntent);
                     }
                     catch (Exception)
                     {
                         try
                         {
-                            AlarmManager.Set(AlarmType.RtcWakeup, dateTime.ToCalendarTimeInMillis(), broadcastIntent);
+                            AlarmManager.Set(AlarmType.RtcWakeup, dateTime.ToCalendarTimeInMillis(), pendingIntent);
                         }
                         catch (Exception)
                         {
                             try
                             {
-                                AlarmManager.Set(AlarmType.Rtc, dateTime.ToCalendarTimeInMillis(), broadcastIntent);
+                                AlarmManager.Set(AlarmType.Rtc, dateTime.ToCalendarTimeInMillis(), pendingIntent);
                             }
                             catch (Exception)
                             {
@@ -110,9 +110,9 @@ namespace AndroidClassLibrary
 
             // The receiver is resolved by name from the host app; if that type is absent, the
             // intent has no receiver class.
-            var androidAlarmReceiver = _customerMainActivityAssembly.GetType("WasteXApp.Droid.AlarmReceiver");
+            var alarmReceiverType = _customerMainActivityAssembly.GetType("WasteXApp.Droid.AlarmReceiver");
 
-            var myIntent = new Intent(Android.App.Application.Context, androidAlarmReceiver);
+            var myIntent = new Intent(Android.App.Application.Context, alarmReceiverType);
             myIntent.PutExtra(TitleExtraName, title);
             myIntent.PutExtra(MessageExtraName, message);
             myIntent.PutExtra(SoundExtraName, sound);

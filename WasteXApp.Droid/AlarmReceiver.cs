@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.OS;
+using AndroidClassLibrary;
 using AndroidX.Core.App;
 using Xamarin.Forms;
 
@@ -21,7 +22,7 @@ namespace WasteXApp.Droid
         /// Shared with DismissReminderReceiver so the id written on the dismiss intent is the one
         /// read back there.
         /// </summary>
-        public const string ReminderIdExtraName = "reminderId";
+        public const string ReminderIdExtraName = MyNotificationManager.ReminderIdExtraName;
 
         public override void OnReceive(Context context, Intent intent)
         {
@@ -32,16 +33,16 @@ namespace WasteXApp.Droid
 
         private static void CreateNotification(Context context, Intent intent)
         {
-            string message = intent.GetStringExtra("message");
-            string title = intent.GetStringExtra("title");
-            var sound = intent.GetBooleanExtra("sound", false);
+            string message = intent.GetStringExtra(MyNotificationManager.MessageExtraName);
+            string title = intent.GetStringExtra(MyNotificationManager.TitleExtraName);
+            var sound = intent.GetBooleanExtra(MyNotificationManager.SoundExtraName, false);
             // A missing extra gives 0, which is then passed on as the reminder id to delete on
             // dismiss.
             var reminderId = intent.GetIntExtra(ReminderIdExtraName, 0);
 
             // Alarms without this extra read as 0 and are dropped silently; only alarms tagged
             // with a version code of at least 2000300 produce a notification.
-            var minVersionCode = intent.GetIntExtra("minVersionCode", 0);
+            var minVersionCode = intent.GetIntExtra(MyNotificationManager.VersionCodeExtraName, 0);
             if (minVersionCode >= 2000300)
             {
                 var notificationIntent = new Intent(context, typeof(MainActivity));

@@ -22,11 +22,11 @@ namespace AndroidClassLibrary.CustomRenderers
             // Assumes the tab layout is the second child of the page view and casts without
             // checking.
             var tabLayout = (TabLayout)ViewGroup.GetChildAt(1);
-            float prevDefaultScaledDensity = Application.Context.Resources.DisplayMetrics.ScaledDensity;
-            float prevDefaultDensity = Application.Context.Resources.DisplayMetrics.Density;
+            float scaledDensity = Application.Context.Resources.DisplayMetrics.ScaledDensity;
+            float density = Application.Context.Resources.DisplayMetrics.Density;
             // More than four tabs, or more than two when the font scale is enlarged (scaled
             // density above density), switches to scrolling tabs.
-            if (tabLayout.TabCount > 4 || (tabLayout.TabCount > 2 && prevDefaultScaledDensity > prevDefaultDensity))
+            if (tabLayout.TabCount > 4 || (tabLayout.TabCount > 2 && scaledDensity > density))
             {
                 // Only writes the mode when it differs, avoiding a needless relayout.
                 if (tabLayout.TabMode != TabLayout.ModeScrollable)

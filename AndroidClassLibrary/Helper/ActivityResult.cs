@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using AndroidX.Activity.Result;
 using AndroidX.Activity.Result.Contract;
-using ActivityResultContract = AndroidX.Activity.Result.Contract.ActivityResultContract;
 
 namespace AndroidClassLibrary.Helper
 {

@@ -7,7 +7,7 @@ using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using WasteXApp.Models;
 using WasteXApp.Services;
-using ContractResults = AndroidX.Activity.Result.Contract.ActivityResultContracts;
+using AndroidX.Activity.Result.Contract;
 
 namespace AndroidClassLibrary.Services
 {
@@ -33,7 +33,7 @@ namespace AndroidClassLibrary.Services
             // Created only once, because registering for activity results must not be repeated.
             if (_requestPermissionActivityResult == null)
             {
-                _requestPermissionActivityResult = new ActivityResult<Java.Lang.Object>(new ContractResults.RequestPermission());
+                _requestPermissionActivityResult = new ActivityResult<Java.Lang.Object>(new ActivityResultContracts.RequestPermission());
             }
         }
 
@@ -77,8 +77,7 @@ namespace AndroidClassLibrary.Services
 
         public async Task<bool> RequestReminderPermissions()
         {
-            // The second check repeats a condition HasPermissions already covers.
-            if (HasPermissions() || ContextCompat.CheckSelfPermission(Application.Context, AndroidPermissionPostNotifications) == Permission.Granted)
+            if (HasPermissions())
             {
                 return true;
             }
