@@ -23,10 +23,10 @@ namespace WasteApp
             File.WriteAllText(WebApi.DataFile, data.Replace("\"2.1.0\"", "\"2.0.3\""));
             try
             {
-                var alerts = Screen.Alerts.Count;
+                var alertCount = Screen.Alerts.Count;
                 Screen.Resume();
                 Idle();
-                Assert.AreEqual(alerts, Screen.Alerts.Count);
+                Assert.AreEqual(alertCount, Screen.Alerts.Count);
             }
             finally
             {

@@ -64,7 +64,7 @@ namespace Start
                 case "boot": Phone.SendBroadcast(Intent.ActionBootCompleted); break;
                 case "replaced": Phone.SendBroadcast(Intent.ActionMyPackageReplaced); break;
                 case "fire":
-                    Console.WriteLine($"{Phone.FireDueAlarms(rest.Length == 0 ? (DateTime?)null : DateTime.ParseExact(rest, "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture))} alarm(s) fired");
+                    Console.WriteLine($"{Phone.FireDueAlarms(rest.Length == 0 ? null : DateTime.ParseExact(rest, "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture))} alarm(s) fired");
                     break;
                 case "dismiss": Phone.DismissNotification(int.Parse(rest)); break;
                 case "alarms":

@@ -31,7 +31,7 @@ namespace WasteApp.Repositories.Sample {
 		}
 
 		[TestMethod]
-		public void TestGetContainingObjectIndicators_NonExingContainingObjectId() {
+		public void TestGetContainingObjectIndicators_NonExistingContainingObjectId() {
 			var containingObjectIndicatorsRepository 
 				= new ContainingObjectIndicatorsSampleRepository();
 			var containingObjectIndicators 

@@ -88,13 +88,13 @@ namespace Java.Util
             {
                 var now = DateTime.Now;
                 var calendar = new Calendar();
-                calendar._fields[1] = now.Year;
-                calendar._fields[2] = now.Month - 1;
-                calendar._fields[5] = now.Day;
-                calendar._fields[11] = now.Hour;
-                calendar._fields[12] = now.Minute;
-                calendar._fields[13] = now.Second;
-                calendar._fields[14] = now.Millisecond;
+                calendar._fields[(int)CalendarField.Year] = now.Year;
+                calendar._fields[(int)CalendarField.Month] = now.Month - 1;
+                calendar._fields[(int)CalendarField.DayOfMonth] = now.Day;
+                calendar._fields[(int)CalendarField.HourOfDay] = now.Hour;
+                calendar._fields[(int)CalendarField.Minute] = now.Minute;
+                calendar._fields[(int)CalendarField.Second] = now.Second;
+                calendar._fields[(int)CalendarField.Millisecond] = now.Millisecond;
                 return calendar;
             }
         }
@@ -108,8 +108,8 @@ namespace Java.Util
         {
             get
             {
-                var local = new DateTime(_fields[1], 1, 1).AddMonths(_fields[2]).AddDays(_fields[5] - 1).AddHours(_fields[11])
-                    .AddMinutes(_fields[12]).AddSeconds(_fields[13]).AddMilliseconds(_fields[14]);
+                var local = new DateTime(_fields[(int)CalendarField.Year], 1, 1).AddMonths(_fields[(int)CalendarField.Month]).AddDays(_fields[(int)CalendarField.DayOfMonth] - 1).AddHours(_fields[(int)CalendarField.HourOfDay])
+                    .AddMinutes(_fields[(int)CalendarField.Minute]).AddSeconds(_fields[(int)CalendarField.Second]).AddMilliseconds(_fields[(int)CalendarField.Millisecond]);
                 return new DateTimeOffset(local, TimeZoneInfo.Local.GetUtcOffset(local)).ToUnixTimeMilliseconds();
             }
         }

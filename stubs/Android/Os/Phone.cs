@@ -12,6 +12,7 @@ using System.Text.Json.Serialization;
 using System.Xml.Linq;
 using Android.App;
 using Android.Content;
+using Android.OS;
 
 namespace Android.StandIn
 {
@@ -72,7 +73,7 @@ namespace Android.StandIn
         [JsonIgnore]
         public DateTime Time => DateTimeOffset.FromUnixTimeMilliseconds(TriggerAtMillis).LocalDateTime;
 
-        public override string ToString() => $"{Time:yyyy-MM-dd HH:mm:ss.fff} ({Kind}, {(Type == 0 ? "RTC_WAKEUP" : "RTC")}) {Operation}";
+        public override string ToString() => $"{Time:yyyy-MM-dd HH:mm:ss.fff} ({Kind}, {(Type == (int)AlarmType.RtcWakeup ? "RTC_WAKEUP" : "RTC")}) {Operation}";
     }
 
     public class PostedNotification
@@ -337,7 +338,7 @@ namespace Android.StandIn
         /// </summary>
         internal static PendingIntentRecord GetPendingIntent(string kind, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            if (Profile.SdkInt >= 31 && (flags & (PendingIntentFlags.Immutable | PendingIntentFlags.Mutable)) == 0)
+            if (Profile.SdkInt >= (int)BuildVersionCodes.S && (flags & (PendingIntentFlags.Immutable | PendingIntentFlags.Mutable)) == 0)
             {
                 throw new Java.Lang.Exception("IllegalArgumentException: targeting S+ requires FLAG_IMMUTABLE or FLAG_MUTABLE when creating a PendingIntent");
             }
@@ -483,7 +484,7 @@ namespace Android.StandIn
             };
             lock (Sync)
             {
-                if (Profile.SdkInt >= 26 && !State.Channels.Any(c => c.Id == posted.ChannelId))
+                if (Profile.SdkInt >= (int)BuildVersionCodes.O && !State.Channels.Any(c => c.Id == posted.ChannelId))
                 {
                     Print($"[notification dropped] #{id}: no channel \"{posted.ChannelId}\"");
                     return;
