@@ -102,10 +102,7 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
 
         void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(TabbedPage.CurrentPage))
-                return;
-            SetTabs();
-            if (IsShown)
+            if (e.PropertyName == nameof(TabbedPage.CurrentPage) && IsShown)
                 Element.CurrentPage?.SendAppearing();
         }
 
@@ -114,11 +111,8 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
             _tabLayout.RemoveAllTabs();
             foreach (var page in Element.Children)
             {
-                var tab = _tabLayout.NewTab().SetText(page.Title);
-                _tabLayout.AddTab(tab);
+                _tabLayout.AddTab(_tabLayout.NewTab());
                 FormsAppCompatActivity.EnablePlatform(page);
-                if (page == Element.CurrentPage)
-                    tab.Select();
             }
         }
 

@@ -62,38 +62,14 @@ namespace Google.Android.Material.Tabs
 
         public int TabCount => _tabs.Count;
 
-        public int SelectedTabPosition { get; private set; } = -1;
-
-        public Tab NewTab() => new Tab(this);
+        public Tab NewTab() => new Tab();
 
         public void AddTab(Tab tab) => _tabs.Add(tab);
 
-        public void RemoveAllTabs()
-        {
-            _tabs.Clear();
-            SelectedTabPosition = -1;
-        }
-
-        public Tab GetTabAt(int index) => _tabs[index];
+        public void RemoveAllTabs() => _tabs.Clear();
 
         public class Tab
         {
-            readonly TabLayout _parent;
-
-            internal Tab(TabLayout parent)
-            {
-                _parent = parent;
-            }
-
-            public string Text { get; private set; }
-
-            public Tab SetText(string text)
-            {
-                Text = text;
-                return this;
-            }
-
-            public void Select() => _parent.SelectedTabPosition = _parent._tabs.IndexOf(this);
         }
     }
 }
